@@ -85,6 +85,7 @@ namespace netmasup
 				{
 					this.Close();
 					this.Dispose();
+					return;
 				}
 
 				StreamReader sr = new StreamReader(ww_SaveF1,
