@@ -65,15 +65,16 @@ namespace netmasup
 		{
 			string[] ww_file;
 
-			//指定バージョン移動先のファイルを削除
-			ww_file = System.IO.Directory.GetFiles(ww_DownPath,"*.*");
-			foreach(string fileNM in ww_file)
-			{
-				File.Delete(fileNM);
-			}
-
 			try
 			{
+				System.IO.Directory.CreateDirectory(ww_DownPath);
+				//指定バージョン移動先のファイルを削除
+				ww_file = System.IO.Directory.GetFiles(ww_DownPath,"*.*");
+				foreach(string fileNM in ww_file)
+				{
+					File.Delete(fileNM);
+				}
+
 				try
 				{
 					//バージョンファイルをサーバーから取得
