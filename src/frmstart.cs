@@ -95,8 +95,7 @@ namespace netmasup
 				sr.Close();
 
 				//受信したバージョンファイルから３項目目(バージョン)を取出し
-				string[] buf2 = null;
-				buf2 = buf.Split(',');
+				string[] buf2 = buf.Split(',');
 				int num2 = Convert.ToInt32(buf2[2]);
 
 				//Versionが上がっているか確認
