@@ -95,12 +95,12 @@ namespace netmasup
 				sr.Close();
 
 				//受信したバージョンファイルから３項目目(バージョン)を取出し
-				string[] buf2 = buf.Split(',');
-				int num2 = Convert.ToInt32(buf2[2]);
+				string[] items = buf.Split(',');
+				int serverVer = Convert.ToInt32(items[2]);
 
 				//Versionが上がっているか確認
-				int num = Convert.ToInt32(ww_args[0]);
-				if(num < num2)
+				int installedVer = Convert.ToInt32(ww_args[0]);
+				if(installedVer < serverVer)
 				{
 					lblメッセージ.Text = "更新チェック完了";
 					圧縮ファイル取得();
